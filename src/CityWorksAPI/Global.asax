@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="CityWorksAPI.WebApiApplication" Language="C#" %>
