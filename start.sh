@@ -3,7 +3,7 @@
 # serving http://127.0.0.1:8080/ until Ctrl-C.
 set -e
 cd "$(dirname "$0")"
-command -v mono nginx fastcgi-mono-server4 >/dev/null || { apt-get update && apt-get install -y mono-devel nginx mono-fastcgi-server4; }
+{ command -v mono && command -v nginx && command -v fastcgi-mono-server4; } >/dev/null || { apt-get update && apt-get install -y mono-devel nginx mono-fastcgi-server4; }
 dotnet build src/CityWorksAPI/CityWorksAPI.csproj
 dotnet build stubs/AmsServer/AmsServer.csproj
 export MONO_IOMAP=all
