@@ -19,7 +19,6 @@ namespace CityWorksAPI.Controllers {
             // Status starts at -1 so any path that forgets to set it still reports failure.
             apiRes.Status = -1;
             apiRes.Message = string.Empty;
-            System.Web.HttpContext httpContext = System.Web.HttpContext.Current;
 
             try {
                 APIResponse resAuth = new APIResponse();
