@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 
 namespace NorleRio {
@@ -106,6 +107,7 @@ namespace NorleRio {
                 Flush("End Log");
             }else{iFlush("");}
         }
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public int AddToLast(String mess) {
             int Res = this.Count;
             if (Count > 0) {
@@ -120,6 +122,7 @@ namespace NorleRio {
             }
             return Res;
         }
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public override int Add(Object mess) {
 			int Res =0;
 			try{
@@ -148,6 +151,7 @@ namespace NorleRio {
             iFlush("");
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void iFlush(string msg) {
             try {
                

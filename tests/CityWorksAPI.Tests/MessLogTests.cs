@@ -1,6 +1,7 @@
 using NorleRio;
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace CityWorksAPI.Tests {
@@ -42,6 +43,15 @@ namespace CityWorksAPI.Tests {
             Assert.Equal(0, log.Add("two"));
             Assert.Empty(log);
             Assert.EndsWith(" - two", Written(log)[3]);
+        }
+
+        [Fact]
+        public void Add_FromManyThreads_WhileFlushing_LosesNoLine() {
+            MessLog log = NewLog();
+            log.maxItems = 7;
+            Parallel.For(0, 8, t => { for (int i = 0; i < 2000; i++) { log.Add("line"); } });
+            log.Flush();
+            Assert.Equal(2 + 8 * 2000, Written(log).Length);
         }
 
         [Fact]
